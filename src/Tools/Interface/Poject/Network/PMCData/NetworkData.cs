@@ -94,13 +94,12 @@ namespace Jalvolio.PowerMap.PMCData
 
         public string LoadNetwork(string fileName)
         {
-            sFileName = fileName;
-
             if (pmcXmlDoc != null)
             {
                 SaveNetwork();
                 pmcXmlDoc = null;
             }   
+            sFileName = fileName;
 
             pmcXmlDoc = new XmlDocument();
 
@@ -154,7 +153,7 @@ namespace Jalvolio.PowerMap.PMCData
                 if (absPath)
                 {
                     System.IO.FileInfo aInfo = new System.IO.FileInfo(sFileName);
-                    return aInfo.DirectoryName + "\\$" + this.GetNetworkName() + "$\\" + name;
+                    return aInfo.DirectoryName + System.IO.Path.DirectorySeparatorChar + "$" + this.GetNetworkName() + "$" + System.IO.Path.DirectorySeparatorChar + name;
                 }
             }
             catch (System.Exception Exp)
@@ -244,7 +243,7 @@ namespace Jalvolio.PowerMap.PMCData
         public string NewNetwork(string fName, string sTyp)
         {
             sFileName = fName;
-            string name = sFileName.Substring(fName.LastIndexOf("\\") + 1);
+            string name = sFileName.Substring(fName.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1);
 
             if (pmcXmlDoc != null)
                 pmcXmlDoc = null;
@@ -276,6 +275,14 @@ namespace Jalvolio.PowerMap.PMCData
                 aAttributes = pmcXmlDoc.CreateAttribute(TXT_NETWORK_ID);
                 aAttributes.Value = "-1";
                 aNode.Attributes.Append(aAttributes);
+
+                aNode.AppendChild(pmcXmlDoc.CreateElement(TXT_NETWORK_DESCRIPTION));
+
+                XmlNode aSyncNode = pmcXmlDoc.CreateElement(TXT_NETWORK_SYNCHRONIZATION);
+                aSyncNode.Attributes.Append(pmcXmlDoc.CreateAttribute(TXT_SYNC_MANAGER));
+                aSyncNode.Attributes.Append(pmcXmlDoc.CreateAttribute(TXT_SYNC_PERIOD));
+                aSyncNode.Attributes.Append(pmcXmlDoc.CreateAttribute(TXT_SYNC_WINDOW));
+                aNode.AppendChild(aSyncNode);
 
                 XmlNode aChild = pmcXmlDoc.CreateElement("CNodeCollection");
                 aNode.AppendChild(aChild);
@@ -333,16 +340,16 @@ namespace Jalvolio.PowerMap.PMCData
                 string oldPath = sFileName;
                 networkNode = pmcXmlDoc.SelectSingleNode(strXPath);
                 System.IO.FileInfo aInfo = new System.IO.FileInfo(sFileName);
-                newPath = aInfo.Directory + "\\" + name + aInfo.Extension;
+                newPath = aInfo.Directory + System.IO.Path.DirectorySeparatorChar.ToString() + name + aInfo.Extension;
 
                 networkNode.Attributes[TXT_NAME].Value = name;
                 if (!newPath.Equals(oldPath) & isOpenPCS)
                 {
                     pmcXmlDoc.Save(sFileName);
                     System.IO.FileInfo aOldFileInfo = new System.IO.FileInfo(oldPath);
-                    string oldDir = aOldFileInfo.DirectoryName + "\\$" + aOldFileInfo.Name.Replace(aOldFileInfo.Extension,"") + "$" ;
+                    string oldDir = aOldFileInfo.DirectoryName + System.IO.Path.DirectorySeparatorChar + "$" + aOldFileInfo.Name.Replace(aOldFileInfo.Extension,"") + "$" ;
                     aOldFileInfo.MoveTo(newPath);
-                    string newDir = aOldFileInfo.DirectoryName + "\\$" + aOldFileInfo.Name.Replace(aOldFileInfo.Extension,"") + "$" ;
+                    string newDir = aOldFileInfo.DirectoryName + System.IO.Path.DirectorySeparatorChar + "$" + aOldFileInfo.Name.Replace(aOldFileInfo.Extension,"") + "$" ;
                     System.IO.DirectoryInfo aOldDirInfo = new System.IO.DirectoryInfo(oldDir);
                     aOldDirInfo.MoveTo(newDir);
 
@@ -355,8 +362,8 @@ namespace Jalvolio.PowerMap.PMCData
                     {
                         networkNode = aNodes[nodeCount];
                         string oldDCFPath = networkNode.Attributes[TXT_DCF_FILE].Value;
-                        int pos = Math.Max(0, oldDCFPath.LastIndexOf("\\"));
-                        networkNode.Attributes[TXT_DCF_FILE].Value = newDir + "\\" + oldDCFPath.Substring(pos);
+                        int pos = Math.Max(0, oldDCFPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
+                        networkNode.Attributes[TXT_DCF_FILE].Value = newDir + System.IO.Path.DirectorySeparatorChar + oldDCFPath.Substring(pos);
                     }
                 }
                 this.bIsNetworkModified = true;
@@ -1220,7 +1227,7 @@ namespace Jalvolio.PowerMap.PMCData
                 aNode.Attributes[TXT_NAME].Value = newName;
 
                 string oldNameAndPath = aNode.Attributes[TXT_DCF_FILE].Value;
-                string newNameAndPath = oldNameAndPath.Substring(0, oldNameAndPath.LastIndexOf("\\") + 1);
+                string newNameAndPath = oldNameAndPath.Substring(0, oldNameAndPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1);
                 newNameAndPath += newName;
                 newNameAndPath += oldNameAndPath.Substring(oldNameAndPath.LastIndexOf("."));
                 aNode.Attributes[TXT_DCF_FILE].Value = newNameAndPath;
