@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using Jalvolio.PowerMap.PMCData;
 using Xunit;
 
 namespace Jalvolio.PowerMap.PMCData.Tests
