@@ -97,8 +97,8 @@ namespace Jalvolio.PowerMap.PMCData.Tests
         public void Job3_NetworkSettingsAreSavedAndTheNetworkRenamed()
         {
             NetworkData aNet = NewNet("Net1.pmc", 1);
-            Assert.Equal("Net1.pmc", aNet.GetNetworkName());
-            aNet.SetNetworkName("Net1", false);
+            Assert.Equal(Path.Combine(strDir, "$Net1$", "Dev1.dcf"), aNet.GetDeviceConfigFile(0, true));
+            aNet.SetNetworkName("Line1", false);
             aNet.SetNetworkID(3);
             aNet.SetBaudrate("250");
             aNet.SetSynchronization(new[] { "1", "1000", "100" });
@@ -107,7 +107,7 @@ namespace Jalvolio.PowerMap.PMCData.Tests
 
             NetworkData aRead = new NetworkData();
             aRead.LoadNetwork(Path.Combine(strDir, "Net1.pmc"));
-            Assert.Equal("Net1", aRead.GetNetworkName());
+            Assert.Equal("Line1", aRead.GetNetworkName());
             Assert.Equal(3, aRead.GetNetworkID());
             Assert.Equal("250", aRead.GetBaudrate());
             Assert.Equal(new[] { "1", "1000", "100" }, aRead.GetSynchronization());
@@ -120,10 +120,18 @@ namespace Jalvolio.PowerMap.PMCData.Tests
             Assert.True(Directory.Exists(Path.Combine(strDir, "$Net2$")));
             Assert.Equal("Net2", aNet.GetNetworkName());
             Assert.Equal(Path.Combine(strDir, "$Net2$"), Path.GetDirectoryName(aNet.GetNodeConfigFile(0)));
+            Directory.Delete(Path.Combine(strDir, "$Net2$"));
+            Assert.Contains("$Net2$", aNet.SetNetworkName("Net3", true));
 
+            // The sample's first node has no DCF_FILE and its last an empty one: only the others point into the new folder.
+            File.Copy(strSample, Path.Combine(strDir, "Sample.pmc"));
+            Directory.CreateDirectory(Path.Combine(strDir, "$Sample$"));
             NetworkData aSample = new NetworkData();
-            aSample.LoadNetwork(strSample);
+            aSample.LoadNetwork(Path.Combine(strDir, "Sample.pmc"));
             Assert.Equal("Sample.piv", aSample.GetPIVFile());
+            Assert.Equal(Path.Combine(strDir, "Plant.pmc"), aSample.SetNetworkName("Plant", true));
+            Assert.Equal(Path.Combine(strDir, "$Plant$", "IOModule.dcf"), aSample.GetNodeConfigFile(1));
+            Assert.Equal("Drive.eds", aSample.GetNodeConfigFile(2));
         }
 
         [Fact]
@@ -149,6 +157,11 @@ namespace Jalvolio.PowerMap.PMCData.Tests
             Assert.False(aNet.NodeHasParent(1));
             Assert.Equal(5, aNet.GetDeviceIDByInternalID(2));
             Assert.Equal(2, aNet.GetInternalIDByDeviceID(5));
+
+            NetworkData aSample = new NetworkData();
+            aSample.LoadNetwork(strSample);
+            aSample.RenameNode(0, "Plc");
+            Assert.True(aSample.IsNetworkModified());
         }
 
         [Fact]
@@ -170,6 +183,8 @@ namespace Jalvolio.PowerMap.PMCData.Tests
             NetworkData aNet = ConnectedNet();
             aNet.SetPDOMapObject(1, "1A00", "1A00sub2", new[] { "6000sub3", "In2", "ro", "BYTE" }, false);
             aNet.SetPDOMapObject(1, "1A01", "1A01sub1", new[] { "6000sub4", "In4", "ro", "BOOL" }, false);
+            aNet.SetPDOMapObject(1, "1A01", "1A01sub1", new[] { "6000sub5", "In5", "ro", "BOOL" }, false);
+            Assert.Equal(new ArrayList { "1A01sub1" }, aNet.GetPDOMapSubIndices(1, "1A01", false));
             Assert.Equal(new ArrayList { "1A00", "1A01" }, aNet.GetPDOMapMainIndices(1, false));
             Assert.Equal(new ArrayList { "1600" }, aNet.GetPDOMapMainIndices(2, true));
             Assert.Equal(new ArrayList { "1A00sub1", "1A00sub2" }, aNet.GetPDOMapSubIndices(1, "1A00", false));
@@ -224,6 +239,9 @@ namespace Jalvolio.PowerMap.PMCData.Tests
             Assert.Equal("1600", aNet.GetConPDOMapIndexByPDO(1, "1800", true));
             Assert.Equal(new ArrayList { "Out2", "6200sub2" }, aNet.GetMappedIOInformation(1, "In2"));
             Assert.Equal(new ArrayList { "In1", "6000sub1" }, aNet.GetMappedIOInformation(2, "Out1"));
+            aNet.SetPDOMapObject(1, "1A00", "1A00sub3", new[] { "6000sub3", "In3", "ro", "BOOL" }, false);
+            aNet.SetPDOMapObject(2, "1600", "1600sub3", new[] { "6200sub3", "Out3", "rw", "BOOL" }, true);
+            Assert.Equal(new ArrayList { "Out3", "6200sub3" }, aNet.GetMappedIOInformation(1, "In3"));
 
             aNet.DelConRxPDOToTxPDOMapIndex(2, "1400", 1, "1A00");
             Assert.False(aNet.ExistConTxPDOToRxPDO(2, "1400"));

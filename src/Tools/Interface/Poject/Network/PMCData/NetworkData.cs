@@ -243,7 +243,7 @@ namespace Jalvolio.PowerMap.PMCData
         public string NewNetwork(string fName, string sTyp)
         {
             sFileName = fName;
-            string name = sFileName.Substring(fName.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1);
+            string name = System.IO.Path.GetFileNameWithoutExtension(sFileName);
 
             if (pmcXmlDoc != null)
                 pmcXmlDoc = null;
@@ -361,6 +361,8 @@ namespace Jalvolio.PowerMap.PMCData
                     for (int nodeCount = 0; nodeCount < aNodes.Count; nodeCount++)
                     {
                         networkNode = aNodes[nodeCount];
+                        if (networkNode.Attributes[TXT_DCF_FILE] == null || networkNode.Attributes[TXT_DCF_FILE].Value == "")
+                            continue;
                         string oldDCFPath = networkNode.Attributes[TXT_DCF_FILE].Value;
                         int pos = Math.Max(0, oldDCFPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
                         networkNode.Attributes[TXT_DCF_FILE].Value = newDir + System.IO.Path.DirectorySeparatorChar + oldDCFPath.Substring(pos);
@@ -370,7 +372,7 @@ namespace Jalvolio.PowerMap.PMCData
             }
             catch (System.Exception e)
             {
-                e.ToString();
+                return e.Message;
             }
             return sFileName;
         }
@@ -898,8 +900,8 @@ namespace Jalvolio.PowerMap.PMCData
                 string xPath = "//" + TXT_NODE + "[@" + TXT_ID + "='" + foreignInternalID + "']//" + typePDO + "[@" + TXT_ODINDEX
                                           + "='" + newMapping + "']";
                 XmlNode ioNode = pmcXmlDoc.SelectSingleNode(xPath);
-                retVal.Add(ioNode.ChildNodes[counter].Attributes[TXT_IO_NAME].Value);
-                retVal.Add(ioNode.ChildNodes[counter].Attributes[TXT_IO_ODINDEX].Value);
+                retVal.Add(ioNode.SelectNodes(TXT_MAPPING_OBJECT)[counter].Attributes[TXT_IO_NAME].Value);
+                retVal.Add(ioNode.SelectNodes(TXT_MAPPING_OBJECT)[counter].Attributes[TXT_IO_ODINDEX].Value);
                 return retVal;
             }
             catch
@@ -1225,6 +1227,7 @@ namespace Jalvolio.PowerMap.PMCData
                 XmlNode aNode = pmcXmlDoc.SelectSingleNode(strXPath);
 
                 aNode.Attributes[TXT_NAME].Value = newName;
+                bIsNetworkModified = true;
 
                 string oldNameAndPath = aNode.Attributes[TXT_DCF_FILE].Value;
                 string newNameAndPath = oldNameAndPath.Substring(0, oldNameAndPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1);
@@ -1232,7 +1235,6 @@ namespace Jalvolio.PowerMap.PMCData
                 newNameAndPath += oldNameAndPath.Substring(oldNameAndPath.LastIndexOf("."));
                 aNode.Attributes[TXT_DCF_FILE].Value = newNameAndPath;
 
-                bIsNetworkModified = true;
                 Trace.WriteLine("PMNetwork: RenameNode: Modefied ");
             }
             catch
@@ -1436,7 +1438,7 @@ namespace Jalvolio.PowerMap.PMCData
                 if (aNode == null)
                 {
                     // No node named with the same IO_IdentifierName found so search for the odIndex
-                    aNode = pmcXmlDoc.SelectSingleNode(strXPath + "[@" + TXT_IO_ODINDEX + "='" + odSubIndex + "']");
+                    aNode = pmcXmlDoc.SelectSingleNode(strXPath + "[@" + TXT_ODINDEX + "='" + odSubIndex + "']");
                 }
                 if (aNode != null)
                 {
