@@ -45,7 +45,7 @@ namespace Jalvolio.PowerMap.PMCData.Tests
         }
 
         [Fact]
-        public void Job1_HostReadsTheSampleNetwork()
+        public void HostReadsTheSampleNetwork()
         {
             IPowerMapProj aProj = new NetworkData();
             Assert.Equal("", aProj.LoadNetwork(strSample));
@@ -62,7 +62,7 @@ namespace Jalvolio.PowerMap.PMCData.Tests
         }
 
         [Fact]
-        public void Job1_LoadNetworkAnswersTheErrorAndEtherCATFiles()
+        public void LoadNetworkAnswersTheErrorAndEtherCATFiles()
         {
             IPowerMapProj aProj = new NetworkData();
             Assert.Contains("Missing.pmc", aProj.LoadNetwork(Path.Combine(strDir, "Missing.pmc")));
@@ -71,7 +71,7 @@ namespace Jalvolio.PowerMap.PMCData.Tests
         }
 
         [Fact]
-        public void Job2_NewSaveReloadAndDelete()
+        public void NewSaveReloadAndDelete()
         {
             string fileA = Path.Combine(strDir, "A.pmc");
             string fileB = Path.Combine(strDir, "B.pmc");
@@ -94,7 +94,7 @@ namespace Jalvolio.PowerMap.PMCData.Tests
         }
 
         [Fact]
-        public void Job3_NetworkSettingsAreSavedAndTheNetworkRenamed()
+        public void NetworkSettingsAreSavedAndTheNetworkRenamed()
         {
             NetworkData aNet = NewNet("Net1.pmc", 1);
             Assert.Equal(Path.Combine(strDir, "$Net1$", "Dev1.dcf"), aNet.GetDeviceConfigFile(0, true));
@@ -135,7 +135,7 @@ namespace Jalvolio.PowerMap.PMCData.Tests
         }
 
         [Fact]
-        public void Job4_NodesAreAppendedChangedAndDeleted()
+        public void NodesAreAppendedChangedAndDeleted()
         {
             NetworkData aNet = NewNet("Net.pmc", 1);
             aNet.AppendNode(Path.Combine("dev", "Dev2.dcf"), 2);
@@ -165,7 +165,7 @@ namespace Jalvolio.PowerMap.PMCData.Tests
         }
 
         [Fact]
-        public void Job5_UserDefinedIndicesFollowTheList()
+        public void UserDefinedIndicesFollowTheList()
         {
             NetworkData aNet = NewNet("Net.pmc", 1);
             aNet.UpdateObjectIndizes(1, new ArrayList { "2000", "2001", "2002" });
@@ -178,7 +178,7 @@ namespace Jalvolio.PowerMap.PMCData.Tests
         }
 
         [Fact]
-        public void Job6_PDOMappingIsSetAndRemoved()
+        public void PDOMappingIsSetAndRemoved()
         {
             NetworkData aNet = ConnectedNet();
             aNet.SetPDOMapObject(1, "1A00", "1A00sub2", new[] { "6000sub3", "In2", "ro", "BYTE" }, false);
@@ -209,7 +209,7 @@ namespace Jalvolio.PowerMap.PMCData.Tests
         }
 
         [Fact]
-        public void Job7_PDOComParameters()
+        public void PDOComParameters()
         {
             NetworkData aNet = NewNet("Net.pmc", 2);
             aNet.SetPDOComParameter(1, "1800", new[] { "0x181", "255", "0", "100" });
@@ -230,7 +230,7 @@ namespace Jalvolio.PowerMap.PMCData.Tests
         }
 
         [Fact]
-        public void Job8_ConnectedPDOsFindEachOthersIO()
+        public void ConnectedPDOsFindEachOthersIO()
         {
             NetworkData aNet = ConnectedNet();
             Assert.True(aNet.ExistConTxPDOToRxPDO(2, "1400"));
@@ -248,7 +248,7 @@ namespace Jalvolio.PowerMap.PMCData.Tests
         }
 
         [Fact]
-        public void Job9_COBIdsAreAddedAndUpdated()
+        public void COBIdsAreAddedAndUpdated()
         {
             NetworkData aNet = NewNet("Net.pmc", 1);
             aNet.SetCOBIds(1, "0x181", "1800", "TxPDO1");
@@ -260,7 +260,7 @@ namespace Jalvolio.PowerMap.PMCData.Tests
         }
 
         [Fact]
-        public void Job10_NetworkVariables()
+        public void NetworkVariables()
         {
             NetworkData aNet = NewNet("Net.pmc", 1);
             aNet.SetNetworkVar(1, new[] { "%IX0.0", "Start", "7", "BOOL", "True", "ro", "0" });
