@@ -129,7 +129,7 @@ namespace Jalvolio.PowerMap.PMCData
 
         public string GetNetworkType()
         {
-            string strXPath = "//" + "PMNetworkData";
+            string strXPath = "//" + TXT_NETWORK_DATA;
 
             XmlNode aNetworkNode = pmcXmlDoc.SelectSingleNode(strXPath);
             if (aNetworkNode != null)
@@ -254,7 +254,7 @@ namespace Jalvolio.PowerMap.PMCData
             {
                 XmlNode aTopNode = pmcXmlDoc.CreateElement("PMCData");
 
-                XmlNode aNode = pmcXmlDoc.CreateElement("PMNetworkData");
+                XmlNode aNode = pmcXmlDoc.CreateElement(TXT_NETWORK_DATA);
 
                 XmlAttribute aAttributes = pmcXmlDoc.CreateAttribute("version");
                 aAttributes.Value = "1";
